@@ -60,14 +60,14 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 		}
 
 		/// <summary>
-		/// The message text is the only sign of this failure; under a localized framework the text
-		/// may differ and the fallback would not run.
+		/// The message text is the only sign of this failure; the part matched is shared by the
+		/// .NET Framework's text ("Cannot find valid ...") and Mono's ("Could not find valid ...").
 		/// </summary>
 		private bool IsMissingResheaderException(ArgumentException exception)
 		{
 			// Ick.  The only way we can tell if the resheader element is missing.
 			return !String.IsNullOrEmpty(exception.Message) && exception.Message.Contains(
-				"Cannot find valid \"resheader\" tags");
+				"find valid \"resheader\" tags");
 		}
 
 		#region Delegated members
