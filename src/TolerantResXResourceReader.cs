@@ -41,9 +41,13 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 			document.DocumentElement.AppendChild(CreateResHeader(document, "writer", 
 				"System.Resources.ResXResourceWriter, System.Windows.Forms, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"));
 
-			// The rebuilt reader replaces the strict one, so settings applied to the earlier
-			// reader, such as BasePath and UseResXDataNodes, are not set on it.
-			return new ResXResourceReader(new StringReader(document.OuterXml));
+			// The rebuilt reader replaces the strict one, so it takes over the strict reader's
+			// BasePath and UseResXDataNodes.
+			return new ResXResourceReader(new StringReader(document.OuterXml))
+			{
+				BasePath = this.BasePath,
+				UseResXDataNodes = this.UseResXDataNodes
+			};
 		}
 
 		private XmlElement CreateResHeader(XmlDocument document, string name, string value)
