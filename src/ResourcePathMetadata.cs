@@ -30,7 +30,7 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 						(?:(?<typeName>[^\.]*(?:\.(?:ascx|aspx))?)\.)	(?# Typename token including ascx or aspx extension)
 						(?:(?<culture>[^\.]*)\.)?	(?# Capture potential culture name)
 						(?:Portal-(?<portal>\d+)\.)?(?# Optionally capture portalId)
-						resx
+						(?:resx|resources)
 					$";
 			}
 		}
@@ -51,7 +51,7 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 						)??							(?# Zero or one namespace captures, but as few as possible - non-greedy)
 						(?:(?<typeName>[^\.]*(?:\.(?:ascx|aspx))?)\.)	(?# Typename token including ascx or aspx token)
 						(?:Portal-(?<portal>\d+)\.)?(?# Optionally capture portalId)
-						resx
+						(?:resx|resources)
 					$";
 			}
 		}
@@ -66,8 +66,8 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 			var match = Regex.Match(fileName, PatternWithCulture,
 				RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace | RegexOptions.CultureInvariant);
 
-			// Every name must end in ".resx" with at least a type token; anything else is rejected
-			// here.
+			// Every name must end in ".resx" or ".resources" with at least a type token; anything
+			// else is rejected here.
 			if (!match.Success)
 				throw new ArgumentException(
 					string.Format(CultureInfo.InvariantCulture, "VirtualPath \"{0}\" could not be parsed.", virtualPath),
