@@ -36,9 +36,8 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 			this.Resource = new ResourcePathMetadata(this.VirtualPath);
 
 			using (Stream inputStream = this.OpenStream())
+			using (IResourceReader reader = this.GetResourceReader(inputStream))
 			{
-				IResourceReader reader = this.GetResourceReader(inputStream);
-				
 				try
 				{
 					// Generate source into a .resources file (that'll later be embedded in the assembly) 
