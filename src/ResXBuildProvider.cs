@@ -11,15 +11,13 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 		protected override IResourceReader GetResourceReader(Stream inputStream)
 		{
 			// Wraps the standard reader so files without resheader entries still load.
-			var resourceReader = new TolerantResXResourceReader(inputStream)
+			return new TolerantResXResourceReader(inputStream)
 			{
 				// We deactivate auto-generation of ResXDataNode types as this will cause conflicts at GAC install time
 				UseResXDataNodes = false,
 				// This ensures that linked content, including media, resolves correctly (though it may nonetheless be broken in Design View)
 				BasePath = Path.GetDirectoryName(HostingEnvironment.MapPath(this.VirtualPath))
 			};
-
-			return resourceReader;
 		}
 	}
 }
