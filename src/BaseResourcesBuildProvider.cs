@@ -98,7 +98,7 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 		/// </summary>
 		private static IDictionary GetResourceList(IResourceReader reader)
 		{
-			return reader.Cast<System.Collections.DictionaryEntry>().ToDictionary(
+			return reader.Cast<DictionaryEntry>().ToDictionary(
 				entry => entry.Key,
 				entry => entry.Value);
 		}
