@@ -73,12 +73,7 @@ namespace IxraNo.DotNetNukeResXBuildProvider
 		{
 			string[] issues;
 
-			IDictionary resourceList;
-			// The reader is disposed here, so it must not be used after this block.
-			using (reader)
-			{
-				resourceList = GetResourceList(reader);
-			}
+			IDictionary resourceList = GetResourceList(reader);
 
 			CodeCompileUnit code = StronglyTypedResourceBuilder.Create(
 				resourceList,
